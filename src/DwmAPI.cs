@@ -1,0 +1,78 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Cepheus
+{
+    /// <summary>
+    /// Desktop Window Manager (dwmapi.dll) thumbnail imports
+    /// </summary>
+    internal static class DwmAPI
+    {
+        /// <summary>
+        /// DWM_TNP_RECTDESTINATION: rcDestination is applied
+        /// </summary>
+        public const uint DWM_TNP_RECTDESTINATION = 0x00000001;
+        /// <summary>
+        /// DWM_TNP_OPACITY: opacity is applied
+        /// </summary>
+        public const uint DWM_TNP_OPACITY = 0x00000004;
+        /// <summary>
+        /// DWM_TNP_VISIBLE: fVisible is applied
+        /// </summary>
+        public const uint DWM_TNP_VISIBLE = 0x00000008;
+
+        /// <summary>
+        /// The native SIZE structure
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct PSIZE
+        {
+            public int x;
+            public int y;
+        }
+
+        /// <summary>
+        /// The native DWM_THUMBNAIL_PROPERTIES structure
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct DWM_THUMBNAIL_PROPERTIES
+        {
+            public uint dwFlags;
+            public Win32APIImports.RECT rcDestination;
+            public Win32APIImports.RECT rcSource;
+            public byte opacity;
+            public bool fVisible;
+            public bool fSourceClientAreaOnly;
+        }
+
+        /// <summary>
+        /// Registers a thumbnail of the source window inside the destination window
+        /// </summary>
+        [DllImport("dwmapi.dll")]
+        public static extern int DwmRegisterThumbnail(IntPtr dest, IntPtr src, out IntPtr thumb);
+
+        /// <summary>
+        /// Frees a registered thumbnail
+        /// </summary>
+        [DllImport("dwmapi.dll")]
+        public static extern int DwmUnregisterThumbnail(IntPtr thumb);
+
+        /// <summary>
+        /// Sets the properties of a registered thumbnail
+        /// </summary>
+        [DllImport("dwmapi.dll")]
+        public static extern int DwmUpdateThumbnailProperties(IntPtr thumb, ref DWM_THUMBNAIL_PROPERTIES props);
+
+        /// <summary>
+        /// Gets the source window size of a registered thumbnail
+        /// </summary>
+        [DllImport("dwmapi.dll")]
+        public static extern int DwmQueryThumbnailSourceSize(IntPtr thumb, out PSIZE size);
+
+        /// <summary>
+        /// Tells whether DWM composition is enabled
+        /// </summary>
+        [DllImport("dwmapi.dll")]
+        public static extern int DwmIsCompositionEnabled(ref bool enabled);
+    }
+}
