@@ -49,30 +49,30 @@ namespace Cepheus
         /// Registers a thumbnail of the source window inside the destination window
         /// </summary>
         [DllImport("dwmapi.dll")]
-        public static extern int DwmRegisterThumbnail(IntPtr dest, IntPtr src, out IntPtr thumb);
+        public static extern int DwmRegisterThumbnail(IntPtr hwndDestination, IntPtr hwndSource, out IntPtr phThumbnailId);
 
         /// <summary>
         /// Frees a registered thumbnail
         /// </summary>
         [DllImport("dwmapi.dll")]
-        public static extern int DwmUnregisterThumbnail(IntPtr thumb);
+        public static extern int DwmUnregisterThumbnail(IntPtr hThumbnailId);
 
         /// <summary>
         /// Sets the properties of a registered thumbnail
         /// </summary>
         [DllImport("dwmapi.dll")]
-        public static extern int DwmUpdateThumbnailProperties(IntPtr thumb, ref DWM_THUMBNAIL_PROPERTIES props);
+        public static extern int DwmUpdateThumbnailProperties(IntPtr hThumbnailId, ref DWM_THUMBNAIL_PROPERTIES ptnProperties);
 
         /// <summary>
         /// Gets the source window size of a registered thumbnail
         /// </summary>
         [DllImport("dwmapi.dll")]
-        public static extern int DwmQueryThumbnailSourceSize(IntPtr thumb, out PSIZE size);
+        public static extern int DwmQueryThumbnailSourceSize(IntPtr hThumbnail, out PSIZE pSize);
 
         /// <summary>
         /// Tells whether DWM composition is enabled
         /// </summary>
         [DllImport("dwmapi.dll")]
-        public static extern int DwmIsCompositionEnabled(ref bool enabled);
+        public static extern int DwmIsCompositionEnabled(ref bool pfEnabled);
     }
 }
