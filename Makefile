@@ -1,15 +1,12 @@
 STUBS = stubs/libdwmapi.so stubs/libuser32.so
 export LD_LIBRARY_PATH := $(CURDIR)/stubs:$(LD_LIBRARY_PATH)
 
-.PHONY: stubs build test example
+.PHONY: stubs test example
 
 stubs: $(STUBS)
 
 stubs/lib%.so: stubs/win32.c
 	gcc -Wall -shared -fPIC -o $@ $< -lX11
-
-build: stubs
-	dotnet build src/Cepheus.csproj
 
 test: stubs
 	xvfb-run -a dotnet test tests/Cepheus.Tests.csproj

@@ -63,12 +63,13 @@ static int window_attributes(void *hwnd, XWindowAttributes *attributes)
     return found && !x_failed;
 }
 
-static thumbnail *find(void *handle)
+/* The link that points at the thumbnail with this handle, or at the list's end (NULL). */
+static thumbnail **find(void *handle)
 {
-    thumbnail *t = thumbnails;
-    while (t && t->id != (uintptr_t)handle)
-        t = t->next;
-    return t;
+    thumbnail **link = &thumbnails;
+    while (*link && (*link)->id != (uintptr_t)handle)
+        link = &(*link)->next;
+    return link;
 }
 
 BOOL IsWindow(void *hwnd)
@@ -99,22 +100,17 @@ HRESULT DwmRegisterThumbnail(void *destination, void *source, void **handle)
 
 HRESULT DwmUnregisterThumbnail(void *handle)
 {
-    for (thumbnail **link = &thumbnails; *link; link = &(*link)->next)
-    {
-        if ((*link)->id == (uintptr_t)handle)
-        {
-            thumbnail *t = *link;
-            *link = t->next;
-            free(t);
-            return 0;
-        }
-    }
-    return E_INVALIDARG;
+    thumbnail **link = find(handle), *t = *link;
+    if (!t)
+        return E_INVALIDARG;
+    *link = t->next;
+    free(t);
+    return 0;
 }
 
 HRESULT DwmUpdateThumbnailProperties(void *handle, const DWM_THUMBNAIL_PROPERTIES *properties)
 {
-    thumbnail *t = find(handle);
+    thumbnail *t = *find(handle);
     if (!t || !properties)
         return E_INVALIDARG;
     DWM_THUMBNAIL_PROPERTIES *kept = &t->properties;
@@ -135,7 +131,7 @@ HRESULT DwmUpdateThumbnailProperties(void *handle, const DWM_THUMBNAIL_PROPERTIE
 
 HRESULT DwmQueryThumbnailSourceSize(void *handle, SIZE *size)
 {
-    thumbnail *t = find(handle);
+    thumbnail *t = *find(handle);
     XWindowAttributes attributes;
     if (!t || !size || !window_attributes((void *)(uintptr_t)t->source, &attributes))
         return E_INVALIDARG;
@@ -147,7 +143,7 @@ HRESULT DwmQueryThumbnailSourceSize(void *handle, SIZE *size)
 /* For the tests: copies the properties kept for a thumbnail. */
 HRESULT StubGetThumbnailProperties(void *handle, DWM_THUMBNAIL_PROPERTIES *properties)
 {
-    thumbnail *t = find(handle);
+    thumbnail *t = *find(handle);
     if (!t || !properties)
         return E_INVALIDARG;
     *properties = t->properties;
