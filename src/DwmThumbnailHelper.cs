@@ -26,9 +26,10 @@ namespace Cepheus
             // Reads the size while the thumbnail is still registered; asking after unregistering
             // would give {0,0} as the remarks above describe.
             DwmAPI.PSIZE dwmSize = GetDwmThumbnailSize(createdThumbnail);
-            // Frees the thumbnail at once so each call leaves no registration behind; the dummy
-            // form itself is not disposed here.
+            // Frees the thumbnail, then the dummy form and its window handle, so each call leaves
+            // neither a registration nor a window behind.
             UnregisterThumbnail(createdThumbnail);
+            dummyForm.Dispose();
 
             // If composition is off or registration failed, both fields stay zero, so callers get
             // an empty Size rather than an exception.

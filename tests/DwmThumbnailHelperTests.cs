@@ -17,6 +17,30 @@ namespace Cepheus.Tests
         [DllImport("dwmapi.dll")]
         private static extern int StubGetThumbnailProperties(IntPtr thumb, out DwmAPI.DWM_THUMBNAIL_PROPERTIES props);
 
+        [DllImport("libX11")]
+        private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")]
+        private static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11")]
+        private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out uint count);
+        [DllImport("libX11")]
+        private static extern int XFree(IntPtr data);
+        [DllImport("libX11")]
+        private static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>
+        /// Counts the windows on the X server's root, where each undisposed form keeps its own
+        /// </summary>
+        private static uint TopLevelWindows()
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero), root, parent, children;
+            uint count;
+            XQueryTree(display, XDefaultRootWindow(display), out root, out parent, out children, out count);
+            XFree(children);
+            XCloseDisplay(display);
+            return count;
+        }
+
         private static Form NewForm(int width, int height)
         {
             return new Form { FormBorderStyle = FormBorderStyle.None, Size = new Size(width, height) };
@@ -29,6 +53,10 @@ namespace Cepheus.Tests
             {
                 Assert.True(DwmThumbnailHelper.IsDwmCompositionEnabled());
                 Assert.Equal(new Size(400, 300), DwmThumbnailHelper.GetExactThumbnailSize(source.Handle));
+                // Each call frees the form it measures with, so calling again leaves no window behind.
+                uint windows = TopLevelWindows();
+                DwmThumbnailHelper.GetExactThumbnailSize(source.Handle);
+                Assert.Equal(windows, TopLevelWindows());
                 Assert.Equal(Size.Empty, DwmThumbnailHelper.GetExactThumbnailSize(IntPtr.Zero));
                 // An id that is no X window takes the stand-in's error path and must not end the process.
                 Assert.Equal(Size.Empty, DwmThumbnailHelper.GetExactThumbnailSize(new IntPtr(0x7ffffff0)));
