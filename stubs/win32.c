@@ -33,7 +33,7 @@ typedef struct
 typedef struct thumbnail
 {
     uintptr_t id;
-    Window destination, source;
+    Window source;
     DWM_THUMBNAIL_PROPERTIES properties;
     struct thumbnail *next;
 } thumbnail;
@@ -90,7 +90,6 @@ HRESULT DwmRegisterThumbnail(void *destination, void *source, void **handle)
         return E_INVALIDARG;
     thumbnail *t = calloc(1, sizeof *t);
     t->id = ++last_id;
-    t->destination = (Window)(uintptr_t)destination;
     t->source = (Window)(uintptr_t)source;
     t->next = thumbnails;
     thumbnails = t;
