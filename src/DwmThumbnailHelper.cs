@@ -47,7 +47,7 @@ namespace Cepheus
             DwmAPI.PSIZE sz = new DwmAPI.PSIZE();
             // A zero handle or disabled composition skips the query, leaving sz at its default of
             // zero width and height.
-            if (DwmThumbnailHelper.IsDwmCompositionEnabled() && thumbnailHandle != IntPtr.Zero)
+            if (IsDwmCompositionEnabled() && thumbnailHandle != IntPtr.Zero)
             {
                 try
                 {
@@ -74,7 +74,7 @@ namespace Cepheus
             IntPtr thumbnail = IntPtr.Zero;
             // Each check returns IntPtr.Zero when it fails, so a zero result means composition was
             // off, a window was invalid, or registration failed.
-            if (DwmThumbnailHelper.IsDwmCompositionEnabled())
+            if (IsDwmCompositionEnabled())
             {
                 if (parentWindow != IntPtr.Zero)
                 {
@@ -92,7 +92,7 @@ namespace Cepheus
                                     // The source window, not the parent, is passed as the window
                                     // argument here; the update method uses it only for its
                                     // IsWindow check.
-                                    DwmThumbnailHelper.UpdateWindowThumbnail(sourceWindow, thumbnail, bounds, opacity);
+                                    UpdateWindowThumbnail(sourceWindow, thumbnail, bounds, opacity);
                                 }
 
                             }
@@ -114,7 +114,7 @@ namespace Cepheus
         /// <param name="opacity">The thumbnail opacity</param>
         public static void UpdateWindowThumbnail(IntPtr parentWindow, IntPtr thumbnail, Rectangle bounds, byte opacity)
         {
-            if (DwmThumbnailHelper.IsDwmCompositionEnabled())
+            if (IsDwmCompositionEnabled())
             {
                 if (thumbnail != IntPtr.Zero)
                 {
@@ -142,7 +142,7 @@ namespace Cepheus
 
         public static void UpdateWindowThumbnail(IntPtr parentWindow, IntPtr thumbnail, byte opacity)
         {
-            if (DwmThumbnailHelper.IsDwmCompositionEnabled())
+            if (IsDwmCompositionEnabled())
             {
                 if (thumbnail != IntPtr.Zero)
                 {
@@ -172,7 +172,7 @@ namespace Cepheus
         /// <param name="thumbnail">A registered thumbnail which will be unregistered</param>
         public static void UnregisterThumbnail(IntPtr thumbnail)
         {
-            if (DwmThumbnailHelper.IsDwmCompositionEnabled())
+            if (IsDwmCompositionEnabled())
             {
                 if (thumbnail != IntPtr.Zero)
                 {
