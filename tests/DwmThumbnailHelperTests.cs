@@ -7,7 +7,7 @@ using Xunit;
 namespace Cepheus.Tests
 {
     /// <summary>
-    /// The thumbnail jobs on real forms, answered by the stand-in in stubs/
+    /// DwmThumbnailHelper on real forms, answered by the stand-in in stubs/
     /// </summary>
     public class DwmThumbnailHelperTests
     {
